@@ -24,10 +24,10 @@ namespace Commeowndo
         private void CharacterModel_Start(On.RoR2.CharacterModel.orig_Start orig, RoR2.CharacterModel self)
         {
             orig.Invoke(self);
-            self.StartCoroutine(OwO(self));
+            self.StartCoroutine(AddCatEars(self));
         }
 
-        System.Collections.IEnumerator OwO(RoR2.CharacterModel model)
+        System.Collections.IEnumerator AddCatEars(RoR2.CharacterModel model)
         {
             yield return new WaitForFixedUpdate();
             if (!model.body) yield break;
